@@ -56,7 +56,7 @@ public class InAppHandler : MonoBehaviour {
 
 	public static event Action InAppCanceled = delegate{};
 	public static event Action<bool> AdStatusRecieved;
-	public static event Action<int> CashPurchased;
+	public static event Action<int> CashPurchased = delegate{};
 
 	public static event Action ContinuePurchased;
 	public static event Action AirstrikePurchased;
@@ -71,6 +71,8 @@ public class InAppHandler : MonoBehaviour {
 
 
 	public static bool areAdsDisabled = false;
+
+	public string receiptVerifyURL = "http://203.0.113.10/inapp/index.php/api/inapp/verify";
 
 	private int Cash1Price = 99;
 	private int Cash2Price = 199;
@@ -135,6 +137,7 @@ public class InAppHandler : MonoBehaviour {
 		GoogleIABManager.purchaseFailedEvent += purchaseFailedEvent;
 		GoogleIABManager.consumePurchaseSucceededEvent += consumePurchaseSucceededEvent;
 		GoogleIABManager.consumePurchaseFailedEvent += consumePurchaseFailedEvent;
+		AdStatusRecieved += AdStatus;
 	}
 
 	void AdStatus(bool status)
@@ -154,6 +157,7 @@ public class InAppHandler : MonoBehaviour {
 		GoogleIABManager.purchaseFailedEvent -= purchaseFailedEvent;
 		GoogleIABManager.consumePurchaseSucceededEvent -= consumePurchaseSucceededEvent;
 		GoogleIABManager.consumePurchaseFailedEvent -= consumePurchaseFailedEvent;
+		AdStatusRecieved -= AdStatus;
 	}
 	
 	void OnDestroy()
@@ -211,6 +215,13 @@ public class InAppHandler : MonoBehaviour {
 
 		ConsumeAll(purchases, skus);
 
+		if(purchases.Exists(delegate(GooglePurchase purchase) { return purchase.productId.Equals(InAppID_AdRemoval); }))
+		{
+			AdStatusRecieved(true);
+			areAdsDisabled = true;
+			AdManager.HideAdmobBanner();
+		}
+
 		if(!areAdsDisabled)
 			AdStatusRecieved(false);
 	}
@@ -245,7 +256,7 @@ public class InAppHandler : MonoBehaviour {
 		
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 		
-		WWW www = new WWW("http://203.0.113.10/inapp/index.php/api/inapp/verify", encoding.GetBytes(json), headers);
+		WWW www = new WWW(receiptVerifyURL, encoding.GetBytes(json), headers);
 		
 		StartCoroutine(WaitForRequest(www));
 		
@@ -618,6 +629,7 @@ public class InAppHandler : MonoBehaviour {
 
 	public static void RestorePurchases()
 	{
+		GoogleIAB.queryInventory( new string[]{InAppID_AdRemoval} );
 	}
 	
 	// iOS Event Listeners
@@ -648,5 +660,6 @@ public class InAppHandler : MonoBehaviour {
 		
 		Debug.Log("********************* PURCHASE INAPP CALL ***********"+ pInAppId);
 		GoogleIAB.purchaseProduct(pInAppId);
+		packageId = pInAppId;
 	}
 }
