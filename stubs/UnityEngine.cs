@@ -26,7 +26,6 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 					Destroy(c);
 				GameObject.all.Remove(go);
-				go.destroyed = true;
 				return;
 			}
 			Component component = (Component)obj;
