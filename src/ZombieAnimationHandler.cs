@@ -49,8 +49,8 @@ public class ZombieAnimationHandler : MonoBehaviour
 		// Calls made before Start assigns the Animator, or on objects without one, change nothing.
 		if(animator == null) return;
 		
-		// Anim values are not the enum ordinals: fire_pose is ordinal 2 but sends 1, fire0 is
-		// ordinal 4 and sends 4.
+		// Anim values are not the enum ordinals: fire_pose is ordinal 2 but sends 1, fire and fire0
+		// both send 4.
 		switch(anim){
 			case ZombieAnimationHandler.AnimState.Running:
 				animator.SetInteger("Anim", 0);
@@ -64,6 +64,7 @@ public class ZombieAnimationHandler : MonoBehaviour
 			case ZombieAnimationHandler.AnimState.Hit:
 				animator.SetInteger("Anim", 3);
 				break;
+			case ZombieAnimationHandler.AnimState.fire:
 			case ZombieAnimationHandler.AnimState.fire0:
 				animator.SetInteger("Anim", 4);
 				break;

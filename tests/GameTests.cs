@@ -160,7 +160,7 @@ public class GameTests : IDisposable
 	[InlineData(ZombieAnimationHandler.AnimState.death_standing, 2)]
 	[InlineData(ZombieAnimationHandler.AnimState.Hit, 3)]
 	[InlineData(ZombieAnimationHandler.AnimState.fire0, 4)]
-	[InlineData(ZombieAnimationHandler.AnimState.fire, 7)]
+	[InlineData(ZombieAnimationHandler.AnimState.fire, 4)]
 	public void PlayAnimationSetsAnimValue(ZombieAnimationHandler.AnimState state, int anim)
 	{
 		startUp();
