@@ -480,8 +480,8 @@ public class InAppHandler : MonoBehaviour {
 
 	public void updateCashAndGems()
 	{
-		TextMesh cashGUI = (TextMesh)GameObject.FindGameObjectWithTag("Cash").GetComponent<TextMesh>();
-		TextMesh coinsGUI = (TextMesh)GameObject.FindGameObjectWithTag("Coin").GetComponent<TextMesh>();
+		TextMesh cashGUI = GameObject.FindGameObjectWithTag("Cash").GetComponent<TextMesh>();
+		TextMesh coinsGUI = GameObject.FindGameObjectWithTag("Coin").GetComponent<TextMesh>();
 		
 		
 		Methods.AnimateText(this, cashGUI, Convert.ToInt32(cashGUI.text), PreferenceManager.getPlayerCash(), 1f);
